@@ -210,7 +210,8 @@ namespace SYMELIX.Util.AssinaturaDigital
 
             using(var int1 = new FileStream(nomeArquivoCertificado, FileMode.Open))
             {
-                Pkcs12Store pkcs12store = new Pkcs12Store(int1, senhaCertificado.ToCharArray());
+                Pkcs12Store pkcs12store = new Pkcs12StoreBuilder().Build();
+                pkcs12store.Load(int1, senhaCertificado.ToCharArray());
                 string alias = null;
                 foreach (string name in pkcs12store.Aliases)
                     if (pkcs12store.IsKeyEntry(name))
@@ -222,8 +223,7 @@ namespace SYMELIX.Util.AssinaturaDigital
                 var chain = new Org.BouncyCastle.X509.X509Certificate[] { pkcs12store.GetCertificate(alias).Certificate };
                 var pk = pkcs12store.GetKey(alias).Key;
 
-                var x509certificate2 = new X509Certificate2();
-                x509certificate2.Import(pkcs12store.GetCertificate(alias).Certificate.GetEncoded());
+                var x509certificate2 = new X509Certificate2(pkcs12store.GetCertificate(alias).Certificate.GetEncoded());
 
                 // Verifica o tipo do certificado
                 var eCpfValido = false;
@@ -270,7 +270,7 @@ namespace SYMELIX.Util.AssinaturaDigital
                             for (int i = 1; i <= reader.NumberOfPages; i++)
                             {
                                 var cb = pdfStamper.GetUnderContent(i);
-                                cb.SetColorFill(iTextSharp.text.BaseColor.DARK_GRAY);
+                                cb.SetColorFill(iTextSharp.text.BaseColor.DarkGray);
                                 cb.SetFontAndSize(bf, 8);
                                 cb.BeginText();
                                 string s;
@@ -296,7 +296,7 @@ namespace SYMELIX.Util.AssinaturaDigital
                         sap.Contact = contato;
 
                         IExternalSignature es = new PrivateKeySignature(pk, "SHA-256");
-                        MakeSignature.SignDetached(sap, es, chain, null, null, null, 0, iTextSharp.text.pdf.security.CryptoStandard.CMS);
+                        MakeSignature.SignDetached(sap, es, chain, null, null, null, 0, iTextSharp.text.pdf.security.CryptoStandard.Cms);
                     }
                 }
             }
@@ -356,7 +356,7 @@ namespace SYMELIX.Util.AssinaturaDigital
                         for (int i = 1; i <= reader.NumberOfPages; i++)
                         {
                             var cb = pdfStamper.GetUnderContent(i);
-                            cb.SetColorFill(iTextSharp.text.BaseColor.DARK_GRAY);
+                            cb.SetColorFill(iTextSharp.text.BaseColor.DarkGray);
                             cb.SetFontAndSize(bf, 8);
                             cb.BeginText();
                             string s;
@@ -380,7 +380,7 @@ namespace SYMELIX.Util.AssinaturaDigital
                     sap.Reason = motivo;
                     sap.Location = local;
                     sap.Contact = contato;
-                    MakeSignature.SignDetached(sap, externalSignature, chain, null, null, null, 0, iTextSharp.text.pdf.security.CryptoStandard.CMS);
+                    MakeSignature.SignDetached(sap, externalSignature, chain, null, null, null, 0, iTextSharp.text.pdf.security.CryptoStandard.Cms);
                 }
             }
         }
@@ -411,7 +411,7 @@ namespace SYMELIX.Util.AssinaturaDigital
 
             public void GetSignatureDictionary(PdfDictionary sig)
             {
-                sig.Put(PdfName.NAME, new PdfString(this.Nome));
+                sig.Put(PdfName.Name, new PdfString(this.Nome));
             }
         }
 
