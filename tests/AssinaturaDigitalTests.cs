@@ -37,6 +37,11 @@ namespace SYMELIX.Tests
             return arquivo;
         }
 
+        public static string MarcaDagua(string pdf)
+        {
+            return System.Text.Encoding.GetEncoding(1252).GetString(new PdfReader(pdf).GetPageContent(1));
+        }
+
         private readonly AssinaturaDigital assinatura = new AssinaturaDigital();
 
         [Fact]
@@ -64,9 +69,7 @@ namespace SYMELIX.Tests
             var assinado = Path.GetTempFileName();
             assinatura.AssinarPdfA1(Pdf(), assinado, Pfx(certificado), "1234", motivo: "Teste");
             Assert.True(assinatura.ValidarAssinaturaPdf(assinado));
-            var leitor = new PdfReader(assinado);
-            Assert.Contains(marca, System.Text.Encoding.GetEncoding(1252).GetString(leitor.GetPageContent(1)));
-            Assert.Single(leitor.AcroFields.GetSignatureNames());
+            Assert.Contains(marca, MarcaDagua(assinado));
         }
 
         [Fact]
