@@ -13,9 +13,14 @@ namespace SYMELIX.Tests
     {
         public const string Xml = "<Dape Id=\"D1\"><Cnpj>11222333000181</Cnpj><Volume>12.5</Volume></Dape>";
 
+        public static string Arquivo(string pasta, string nome)
+        {
+            return Path.Combine(Path.GetDirectoryName(typeof(AssinaturaDigitalTests).Assembly.Location), pasta, nome);
+        }
+
         public static string Pfx(string nome)
         {
-            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "certs", nome + ".pfx");
+            return Arquivo("certs", nome + ".pfx");
         }
 
         public static X509Certificate2 Certificado(string nome)

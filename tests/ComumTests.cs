@@ -1,4 +1,3 @@
-using System.IO;
 using SYMELIX.PetroleoGas.Infraestrutura.Comum;
 using Xunit;
 using static SYMELIX.Tests.AssinaturaDigitalTests;
@@ -45,7 +44,7 @@ namespace SYMELIX.Tests
         [Fact]
         public void XmlUtil_ValidaSobreXsdEDeserializa()
         {
-            var xsd = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "dados", "dape.xsd");
+            var xsd = Arquivo("dados", "dape.xsd");
             XmlUtil.ValidaXmlSobreXsd(Xml, xsd);
             Assert.Equal("002", Codigo(() => XmlUtil.ValidaXmlSobreXsd(Xml.Replace("12.5", "muito"), xsd)));
             Assert.Equal("002", Codigo(() => XmlUtil.ValidaXmlSobreXsd("<Dape>", xsd)));
