@@ -1,9 +1,12 @@
 #!/bin/sh
-# Installs what is missing on a fresh machine (Debian's mono-devel), builds and runs every test.
+# Installs what is missing on a fresh machine (Debian's mono-devel and samba), starts the Samba domain,
+# builds and runs every test under Mono, and stops the domain.
 set -e
-cd "$(dirname "$0")"
-if ! command -v mono >/dev/null || ! command -v certmgr >/dev/null; then
+cd "$(dirname "$0")/.."
+if ! command -v certmgr >/dev/null || ! command -v samba >/dev/null; then
   apt-get update
-  DEBIAN_FRONTEND=noninteractive apt-get install -y mono-devel
+  DEBIAN_FRONTEND=noninteractive apt-get install -y mono-devel samba
 fi
-dotnet test
+bash stubs/dominio.sh start
+trap 'bash stubs/dominio.sh stop' EXIT
+dotnet test tests
