@@ -9,4 +9,5 @@ if ! command -v certmgr >/dev/null || ! command -v samba >/dev/null; then
 fi
 bash stubs/dominio.sh start
 trap 'bash stubs/dominio.sh stop' EXIT
+dotnet build example
 dotnet test tests
