@@ -19,10 +19,12 @@ start)
     samba-tool user create fulano Fulano.123 --given-name=Fulano --surname='de Tal' -s "$conf" >>"$dir.log" 2>&1
   fi
   grep -qw SYMELIX /etc/hosts || echo '127.0.0.1 SYMELIX' >>/etc/hosts
-  samba -s "$conf" -i -M single >"$dir/samba.log" 2>&1 &
-  echo $! >"$dir/samba.pid"
   for i in $(seq 60); do
     (exec 3<>/dev/tcp/127.0.0.1/389) 2>/dev/null && exit 0
+    if [ "$i" = 1 ]; then
+      samba -s "$conf" -i -M single >"$dir/samba.log" 2>&1 &
+      echo $! >"$dir/samba.pid"
+    fi
     sleep 1
   done
   echo "samba did not answer on port 389: see $dir/samba.log" >&2

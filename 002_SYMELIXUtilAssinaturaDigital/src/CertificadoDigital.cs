@@ -78,7 +78,7 @@ namespace SYMELIX.Util.CertificadoDigital
         public eCPF(X509Certificate2 certificado) : base(certificado)
         {
             var dados = OutroNome("2.16.76.1.3.1");
-            if (dados == null || dados.Length < 19)
+            if (dados == null)
                 throw new AssinaturaDigitalException(1);
             Titular = new Titular { Nome = NomeTitular, CPF = dados.Substring(8, 11) };
         }
@@ -95,9 +95,9 @@ namespace SYMELIX.Util.CertificadoDigital
         public eCNPJ(X509Certificate2 certificado) : base(certificado)
         {
             var cnpj = OutroNome("2.16.76.1.3.3");
-            if (cnpj == null || cnpj.Length < 14)
+            if (cnpj == null)
                 throw new AssinaturaDigitalException(2);
-            CNPJ = cnpj.Substring(0, 14);
+            CNPJ = cnpj;
             RazaoSocial = NomeTitular;
         }
     }
