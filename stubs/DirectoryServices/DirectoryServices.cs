@@ -31,26 +31,18 @@ namespace System.DirectoryServices
         /// </summary>
         public object NativeObject
         {
-            get
-            {
-                Conectar().Disconnect();
-                return this;
-            }
+            get { return Conectar(); }
         }
 
+        /// <summary>
+        /// The connection is left to the server to close: Mono's LdapConnection.Disconnect closes the
+        /// stream under its own reader thread, whose exception then ends the process (seen).
+        /// </summary>
         internal LdapConnection Conectar()
         {
             var conexao = new LdapConnection();
             conexao.Connect(host, LdapConnection.DEFAULT_PORT);
-            try
-            {
-                conexao.Bind(LdapConnection.Ldap_V3, username, password);
-            }
-            catch
-            {
-                conexao.Disconnect();
-                throw;
-            }
+            conexao.Bind(LdapConnection.Ldap_V3, username, password);
             return conexao;
         }
 
@@ -83,27 +75,20 @@ namespace System.DirectoryServices
         public SearchResult FindOne()
         {
             var conexao = raiz.Conectar();
-            try
+            var atributos = new string[PropertiesToLoad.Count];
+            PropertiesToLoad.CopyTo(atributos, 0);
+            var resultados = conexao.Search(raiz.Base(conexao), LdapConnection.SCOPE_SUB, Filter, atributos.Length > 0 ? atributos : null, false);
+            while (resultados.hasMore())
             {
-                var atributos = new string[PropertiesToLoad.Count];
-                PropertiesToLoad.CopyTo(atributos, 0);
-                var resultados = conexao.Search(raiz.Base(conexao), LdapConnection.SCOPE_SUB, Filter, atributos.Length > 0 ? atributos : null, false);
-                while (resultados.hasMore())
+                try
                 {
-                    try
-                    {
-                        return new SearchResult(resultados.next());
-                    }
-                    catch (LdapReferralException)
-                    {
-                    }
+                    return new SearchResult(resultados.next());
                 }
-                return null;
+                catch (LdapReferralException)
+                {
+                }
             }
-            finally
-            {
-                conexao.Disconnect();
-            }
+            return null;
         }
     }
 
