@@ -97,8 +97,9 @@ namespace WsEnvio
                 return new[] { E("Codigo", DocumentoInvalido), E("Mensagem", "Documento vazio ou mal formado: " + ex.Message) };
             }
 
-            var protocolo = DateTime.Now.ToString("yyyyMMdd") + Interlocked.Increment(ref ultimo).ToString("D6");
-            documentos[protocolo] = new Documento { Tipo = tipo, DataEnvio = DateTime.Now, Xml = xml };
+            var agora = DateTime.Now;
+            var protocolo = agora.ToString("yyyyMMdd") + Interlocked.Increment(ref ultimo).ToString("D6");
+            documentos[protocolo] = new Documento { Tipo = tipo, DataEnvio = agora, Xml = xml };
             return new[] { E("Codigo", Sucesso), E("Mensagem", "Documento recebido"), E("Protocolo", protocolo) };
         }
 
