@@ -28,11 +28,13 @@ namespace SYMELIX.Util.ActiveDirectory
 
             try
             {
-                DirectoryEntry de = new DirectoryEntry("LDAP://" + dominio, login, senha);
-                // Reading NativeObject forces the bind; constructing the entry alone never
-                // contacts the server, so this line is what tests the credentials.
-                Object nativeObject = de.NativeObject;
-                retorno = true;
+                using (DirectoryEntry de = new DirectoryEntry("LDAP://" + dominio, login, senha))
+                {
+                    // Reading NativeObject forces the bind; constructing the entry alone never
+                    // contacts the server, so this line is what tests the credentials.
+                    Object nativeObject = de.NativeObject;
+                    retorno = true;
+                }
             }
             catch (Exception)
             {
@@ -50,32 +52,33 @@ namespace SYMELIX.Util.ActiveDirectory
 
             try
             {
-                DirectoryEntry de = new DirectoryEntry
-                    ("LDAP://" + DOMINIO, AD_PESQUISA_USUARIO, AD_PESQUISA_SENHA);
-
-                DirectorySearcher ds = new DirectorySearcher(de);
-                ds.PropertiesToLoad.Add("name");
-                // The login is escaped first so that characters such as '*' or ')' match literally
-                // instead of widening or breaking the filter.
-                ds.Filter = "(samaccountname=" + EscaparFiltro(login) + ")";
-                SearchResult r = ds.FindOne();
-
-                // An unknown login and an account with no name both give an empty string, not an
-                // exception.
-                if (r != null)
+                using (DirectoryEntry de = new DirectoryEntry
+                    ("LDAP://" + DOMINIO, AD_PESQUISA_USUARIO, AD_PESQUISA_SENHA))
+                using (DirectorySearcher ds = new DirectorySearcher(de))
                 {
-                    if (r.Properties["name"].Count > 0)
+                    ds.PropertiesToLoad.Add("name");
+                    // The login is escaped first so that characters such as '*' or ')' match literally
+                    // instead of widening or breaking the filter.
+                    ds.Filter = "(samaccountname=" + EscaparFiltro(login) + ")";
+                    SearchResult r = ds.FindOne();
+
+                    // An unknown login and an account with no name both give an empty string, not an
+                    // exception.
+                    if (r != null)
                     {
-                        return r.Properties["name"][0].ToString();
+                        if (r.Properties["name"].Count > 0)
+                        {
+                            return r.Properties["name"][0].ToString();
+                        }
+                        else
+                        {
+                            return string.Empty;
+                        }
                     }
                     else
                     {
                         return string.Empty;
                     }
-                }
-                else
-                {
-                    return string.Empty;
                 }
             }
             catch (Exception e)

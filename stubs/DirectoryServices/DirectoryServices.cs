@@ -6,7 +6,7 @@ using Novell.Directory.Ldap;
 
 namespace System.DirectoryServices
 {
-    public class DirectoryEntry
+    public class DirectoryEntry : IDisposable
     {
         private readonly string host;
         private readonly string dn;
@@ -53,9 +53,16 @@ namespace System.DirectoryServices
         {
             return dn ?? conexao.Read("", new[] { "defaultNamingContext" }).getAttribute("defaultNamingContext").StringValue;
         }
+
+        /// <summary>
+        /// Nothing to release: each connection is left to the server to close (see Conectar).
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
-    public class DirectorySearcher
+    public class DirectorySearcher : IDisposable
     {
         private readonly DirectoryEntry raiz;
 
@@ -89,6 +96,13 @@ namespace System.DirectoryServices
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Nothing to release: FindOne's connection is left to the server to close.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 
