@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
+using iTextSharp.text.pdf;
 using SYMELIX.Util.AssinaturaDigital;
 using SYMELIX.Util.CertificadoDigital;
 using Xunit;
@@ -53,6 +54,8 @@ namespace SYMELIX.Tests
             assinatura.AssinarPdfA3(Pdf(), assinado, visivel: true);
             Assert.True(assinatura.ValidarAssinaturaPdf(assinado));
             Assert.Contains("FULANO DE TAL - CPF: 123.456.789-09", MarcaDagua(assinado));
+            var campos = new PdfReader(assinado).AcroFields;
+            Assert.Equal("SHA256", campos.VerifySignature(campos.GetSignatureNames()[0]).GetHashAlgorithm());
             Assert.Throws<AssinaturaDigitalException>(() => assinatura.AssinarPdfA3("nao-existe.pdf", assinado));
         }
 

@@ -58,6 +58,7 @@ namespace SYMELIX.Tests
             Assert.False(assinatura.ValidarAssinaturaXml(assinado.Replace("12.5", "99.5")));
 
             Assert.True(assinatura.ValidarAssinaturaXml(assinatura.AssinarXmlA1(Xml, "Dape", Certificado("ecpf"))));
+            Assert.False(assinatura.ValidarAssinaturaXml(assinatura.AssinarXmlA1(Xml, "Dape", Certificado("falsa"))));
 
             var entrada = Path.GetTempFileName();
             var saida = Path.GetTempFileName();
@@ -78,6 +79,12 @@ namespace SYMELIX.Tests
         }
 
         [Fact]
+        public void ValidarAssinaturaPdf_DocumentoSemAssinatura()
+        {
+            Assert.False(assinatura.ValidarAssinaturaPdf(Pdf()));
+        }
+
+        [Fact]
         public void AssinarPdfA1_ArquivoInexistente()
         {
             var ex = Assert.Throws<AssinaturaDigitalException>(() =>
@@ -91,6 +98,8 @@ namespace SYMELIX.Tests
             Assert.Equal("Central Fácil - Vitória", assinatura.ObterLocal("10.160.39.25"));
             Assert.Equal("Sede Enseada - 10º andar", assinatura.ObterLocal("10.160.210.7"));
             Assert.Null(assinatura.ObterLocal(""));
+            Assert.Null(assinatura.ObterLocal("10.161.1.1"));
+            Assert.Null(assinatura.ObterLocal("localhost"));
         }
 
         [Fact]

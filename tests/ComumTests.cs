@@ -39,6 +39,7 @@ namespace SYMELIX.Tests
             Assert.Equal("006", Codigo(() => CertificadoUtil.ValidarAssinatura(assinado.Replace("12.5", "1.5"))));
             Assert.Equal("006", Codigo(() => CertificadoUtil.ValidarAssinatura(Xml)));
             Assert.Equal("004", Codigo(() => CertificadoUtil.ValidarAssinatura(CertificadoUtil.Assinar(Xml, "Dape", Certificado("expirado")))));
+            Assert.Equal("006", Codigo(() => CertificadoUtil.ValidarAssinatura(CertificadoUtil.Assinar(Xml, "Dape", Certificado("falsa")))));
         }
 
         [Fact]
@@ -62,6 +63,7 @@ namespace SYMELIX.Tests
             Assert.Equal("10", Codigo(() => Validacoes.AssegurarCnpjValido("11.222.333/0001-82", "cnpj", "10")));
             Assert.Equal("10", Codigo(() => Validacoes.AssegurarCnpjValido("11111111111111", "cnpj", "10")));
             Assert.Equal("10", Codigo(() => Validacoes.AssegurarCnpjValido("1122233300018", "cnpj", "10")));
+            Assert.Equal("10", Codigo(() => Validacoes.AssegurarCnpjValido("11.222.33A/0001-81", "cnpj", "10")));
 
             Validacoes.AsseguraEmailValido("fulano.tal@empresa.com.br", "email");
             Assert.Throws<ValidacaoException>(() => Validacoes.AsseguraEmailValido("fulano@", "email"));

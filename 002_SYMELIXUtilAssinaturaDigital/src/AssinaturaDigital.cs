@@ -99,7 +99,7 @@ namespace SYMELIX.Util.AssinaturaDigital
 
         public string ObterLocal(string ip)
         {
-            return !string.IsNullOrEmpty(ip) ? hash[ip.Substring(0, ip.LastIndexOf("."))] : null;
+            return !string.IsNullOrEmpty(ip) && ip.Contains(".") && hash.TryGetValue(ip.Substring(0, ip.LastIndexOf(".")), out var local) ? local : null;
         }
 
         #region XML
@@ -184,12 +184,12 @@ namespace SYMELIX.Util.AssinaturaDigital
 
                 signedXml.LoadXml((XmlElement)nodeList[0]);
 
-                // Seleciona o certificado do assinante do documento e o utiliza para a validação da assinatura digital.
+                // Seleciona o certificado do assinante do documento, verifica sua cadeia, validade e uso, e o utiliza para a validação da assinatura digital.
                 var e = signedXml.KeyInfo.GetEnumerator();
                 e.MoveNext();
                 var keyInfoData = (KeyInfoX509Data)e.Current;
                 var x509certificate2 = (X509Certificate2)keyInfoData.Certificates[0];
-                var verifica = signedXml.CheckSignature(x509certificate2.PublicKey.Key);
+                var verifica = signedXml.CheckSignature(x509certificate2, false);
                 return verifica;
             }
             catch (Exception e)
@@ -310,8 +310,7 @@ namespace SYMELIX.Util.AssinaturaDigital
             var x509certificate2 = SelecionarCertificado(null);
             var cp = new X509CertificateParser();
             var chain = new Org.BouncyCastle.X509.X509Certificate[] { cp.ReadCertificate(x509certificate2.RawData) };
-            IExternalSignature externalSignature = new X509Certificate2Signature(x509certificate2, "SHA-1");
-            var reader = new PdfReader(nomeArquivoPdf);
+            IExternalSignature externalSignature = new X509Certificate2Signature(x509certificate2, "SHA-256");
 
             // Verifica o tipo do certificado
             var eCpfValido = false;
@@ -344,7 +343,8 @@ namespace SYMELIX.Util.AssinaturaDigital
             {
                 throw new AssinaturaDigitalException(string.Format("Não foi possível excluir o arquivo '{0}'", nomeArquivoPdfAssinado), ex);
             }
-            
+
+            var reader = new PdfReader(nomeArquivoPdf);
             using(var int1 = new FileStream(nomeArquivoPdfAssinado, FileMode.Create))
             {
                 using (var pdfStamper = PdfStamper.CreateSignature(reader, int1, '\0'))
@@ -387,19 +387,21 @@ namespace SYMELIX.Util.AssinaturaDigital
         
         public bool ValidarAssinaturaPdf(String nomeArquivoPdf)
         {
-            var pdfReader = new PdfReader(nomeArquivoPdf);
-            var fields = pdfReader.AcroFields;
-            var names = fields.GetSignatureNames();
-
-            foreach (var name in names)
+            using (var pdfReader = new PdfReader(nomeArquivoPdf))
             {
-                var pkcs7 = fields.VerifySignature(name);
-                var verifica = pkcs7.Verify();
-                
-                if (!verifica)
-                    return false;
+                var fields = pdfReader.AcroFields;
+                var names = fields.GetSignatureNames();
+
+                foreach (var name in names)
+                {
+                    var pkcs7 = fields.VerifySignature(name);
+                    var verifica = pkcs7.Verify();
+
+                    if (!verifica)
+                        return false;
+                }
+                return names.Count > 0;
             }
-            return true;
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace SYMELIX.PetroleoGas.Infraestrutura.Comum
 
             ValidarCertificado(cert);
 
-            var valid = signedXml.CheckSignature(cert.PublicKey.Key);
+            var valid = signedXml.CheckSignature(cert, false);
             Validacoes.AsseguraArgumentoVerdadeiro(valid, "Assinatura digital inválida.", "006");
         }
     }

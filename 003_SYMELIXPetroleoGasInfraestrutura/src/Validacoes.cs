@@ -126,6 +126,8 @@ namespace SYMELIX.PetroleoGas.Infraestrutura.Comum
                 throw new ValidacaoException(mensagem, codigoErro);
             }
 
+            AsseguraArgumentoPorExpressaoRegular("^[0-9]{14}$", cnpj, mensagem, codigoErro);
+
             if (cnpj.Equals("00000000000000") || cnpj.Equals("11111111111111") || cnpj.Equals("22222222222222") ||
                 cnpj.Equals("33333333333333") || cnpj.Equals("44444444444444") || cnpj.Equals("55555555555555") ||
                 cnpj.Equals("66666666666666") || cnpj.Equals("77777777777777") || cnpj.Equals("88888888888888") ||
