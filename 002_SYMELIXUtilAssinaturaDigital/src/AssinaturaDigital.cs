@@ -208,10 +208,10 @@ namespace SYMELIX.Util.AssinaturaDigital
             if (!File.Exists(nomeArquivoPdf))
                 throw new AssinaturaDigitalException(string.Format("Arquivo '{0}' não encontrado", nomeArquivoPdf));
 
-            using(var int1 = new FileStream(nomeArquivoCertificado, FileMode.Open))
+            using(var arquivoCertificado = new FileStream(nomeArquivoCertificado, FileMode.Open))
             {
                 Pkcs12Store pkcs12store = new Pkcs12StoreBuilder().Build();
-                pkcs12store.Load(int1, senhaCertificado.ToCharArray());
+                pkcs12store.Load(arquivoCertificado, senhaCertificado.ToCharArray());
                 string alias = null;
                 foreach (string name in pkcs12store.Aliases)
                     if (pkcs12store.IsKeyEntry(name))
@@ -259,9 +259,9 @@ namespace SYMELIX.Util.AssinaturaDigital
 
                 var reader = new PdfReader(nomeArquivoPdf);
 
-                using(var int2 = new FileStream(nomeArquivoPdfAssinado, FileMode.Create, FileAccess.ReadWrite))
+                using(var arquivoPdfAssinado = new FileStream(nomeArquivoPdfAssinado, FileMode.Create, FileAccess.ReadWrite))
                 {
-                    using(var pdfStamper = PdfStamper.CreateSignature(reader, int2, '\0'))
+                    using(var pdfStamper = PdfStamper.CreateSignature(reader, arquivoPdfAssinado, '\0'))
                     {
                         // Insere uma marca d'água na página para identificação da assinatura digital
                         if (visivel)
@@ -345,9 +345,9 @@ namespace SYMELIX.Util.AssinaturaDigital
             }
 
             var reader = new PdfReader(nomeArquivoPdf);
-            using(var int1 = new FileStream(nomeArquivoPdfAssinado, FileMode.Create))
+            using(var arquivoPdfAssinado = new FileStream(nomeArquivoPdfAssinado, FileMode.Create))
             {
-                using (var pdfStamper = PdfStamper.CreateSignature(reader, int1, '\0'))
+                using (var pdfStamper = PdfStamper.CreateSignature(reader, arquivoPdfAssinado, '\0'))
                 {
                     // Insere uma marca d'água na página para identificação da assinatura digital
                     if (visivel)
