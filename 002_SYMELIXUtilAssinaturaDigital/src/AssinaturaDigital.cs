@@ -119,14 +119,12 @@ namespace SYMELIX.Util.AssinaturaDigital
         public string AssinarXmlA1(string xml, string uri, string nomeArquivoCertificado, string senha)
         {
             var x509certificate2 = new X509Certificate2(nomeArquivoCertificado, senha);
-            var retorno = AssinarXml(xml, uri, x509certificate2);
-            return retorno;
+            return AssinarXml(xml, uri, x509certificate2);
         }
         
         public string AssinarXmlA1(string xml, string uri, X509Certificate2 certificado)
         {
-            var retorno = AssinarXml(xml, uri, certificado);
-            return retorno;
+            return AssinarXml(xml, uri, certificado);
         }
 
         public void AssinarXmlA3(string nomeArquivoXml, string nomeArquivoXmlAssinado, string uri)
@@ -144,8 +142,7 @@ namespace SYMELIX.Util.AssinaturaDigital
         public string AssinarXmlA3(string xml, string uri)
         {
             var x509certificate2 = SelecionarCertificado(null);
-            var retorno = AssinarXml(xml, uri, x509certificate2);
-            return retorno;
+            return AssinarXml(xml, uri, x509certificate2);
         }
 
         #endregion
@@ -189,8 +186,7 @@ namespace SYMELIX.Util.AssinaturaDigital
                 e.MoveNext();
                 var keyInfoData = (KeyInfoX509Data)e.Current;
                 var x509certificate2 = (X509Certificate2)keyInfoData.Certificates[0];
-                var verifica = signedXml.CheckSignature(x509certificate2, false);
-                return verifica;
+                return signedXml.CheckSignature(x509certificate2, false);
             }
             catch (Exception e)
             {
@@ -481,11 +477,7 @@ namespace SYMELIX.Util.AssinaturaDigital
 
                     // Appenda resultado ao XML
                     doc.DocumentElement.AppendChild(doc.ImportNode(node, true));
-                    var docSaida = new XmlDocument();
-                    docSaida.PreserveWhitespace = true;
-                    docSaida = doc;
-                    var xmlSaida = docSaida.OuterXml;
-                    return xmlSaida;
+                    return doc.OuterXml;
                 }
                 catch (Exception ex)
                 {
